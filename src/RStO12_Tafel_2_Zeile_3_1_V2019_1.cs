@@ -110,9 +110,9 @@ namespace Subassembly
                 CompilerResults results = provider.CompileAssemblyFromSource(paras, sourceCodes);
                 if (results.Errors.HasErrors)
                 {
-                    // The message holds the collection's ToString text, not the individual
-                    // compiler errors.
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    System.String message = "Failed to compile assembly from source!";
+                    foreach (CompilerError error in results.Errors) message += Environment.NewLine + error.ToString();
+                    throw new System.ApplicationException(message);
                 }
             }
             finally
