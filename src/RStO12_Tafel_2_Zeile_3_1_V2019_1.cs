@@ -50,13 +50,6 @@ namespace Subassembly
                     // or later library write time keeps the existing file.
                     if (time_dll < time_template) generateProxyDll = true;
                 }
-                else
-                {
-                    // With a library present but no template, initialization stops here and
-                    // nothing is loaded, so the method fields stay null and every forwarding call
-                    // throws.
-                    return;
-                }
             }
             if (generateProxyDll)
             {
@@ -84,8 +77,8 @@ namespace Subassembly
             try
             {
                 System.Reflection.Assembly _assembly = System.Reflection.Assembly.LoadFrom(dllFile);
-                // Passing true makes a missing type throw, which the catch below absorbs, leaving
-                // all method fields null.
+                // Passing true makes a missing type throw, which the catch below hands on with its
+                // cause.
                 System.Type _classType = _assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.RStO12_Tafel_2_Zeile_3_1_V2019_1", true);
                 _DrawMethod = _classType.GetMethod("Draw");
                 _GetLogicalNamesMethod = _classType.GetMethod("GetLogicalNames");
@@ -93,8 +86,9 @@ namespace Subassembly
                 _GetOutputParametersMethod = _classType.GetMethod("GetOutputParameters");
                 _subassemblyProxy = Activator.CreateInstance(_classType);
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                throw new System.ApplicationException("Failed to load proxy assembly " + dllFile + "!", e);
             }
         }
         
@@ -124,7 +118,7 @@ namespace Subassembly
         public void Draw()
         {
             // Throws if initialization did not complete, since the method field or instance is
-            // then null.
+            // then null, or the static constructor has thrown.
             _DrawMethod.Invoke(_subassemblyProxy, null);
         }
         

@@ -70,8 +70,8 @@ namespace Subassembly.Tests
             File.SetLastWriteTime(template, built.AddHours(1));
             Assert.Equal(Lines("changed"), Run(folder, out exitCode));
             File.Delete(template);
-            Assert.DoesNotContain("Draw", Run(folder, out exitCode));
-            Assert.NotEqual(0, exitCode);
+            Assert.Equal(Lines("changed"), Run(folder, out exitCode));
+            Assert.Equal(0, exitCode);
         }
 
         [Fact]
